@@ -31,6 +31,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> scene = new List<GameObject>();
         internal readonly List<Component> components = new List<Component>();
         internal bool keepOnLoad;
+        internal static IEnumerable<Component> activeComponents => scene.Where(go => go.activeInHierarchy).SelectMany(go => go.components);
 
         public bool activeSelf { get; private set; } = true;
         public bool activeInHierarchy => activeSelf && scene.Contains(this);
@@ -78,7 +79,7 @@ namespace UnityEngine
         public static void RunFrame()
         {
             SceneManager.FinishLoad();
-            foreach (var component in GameObject.scene.Where(go => go.activeInHierarchy).SelectMany(go => go.components).ToList())
+            foreach (var component in GameObject.activeComponents.ToList())
             {
                 if (!component.started) component.Send("Start");
                 component.started = true;
@@ -93,7 +94,7 @@ namespace UnityEngine
     {
         public Rect rect = new Rect(0, 0, 1, 1);
 
-        public static Camera main => GameObject.scene.Where(go => go.activeInHierarchy).SelectMany(go => go.components).OfType<Camera>().FirstOrDefault();
+        public static Camera main => GameObject.activeComponents.OfType<Camera>().FirstOrDefault();
     }
 
     public record struct Rect(float x, float y, float width, float height)
