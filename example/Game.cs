@@ -21,6 +21,8 @@ public class Game
         tabs = Inactive("Tabs").AddComponent<PanelTabController>();
         tabs.buttonPrev = new GameObject("Prev").AddComponent<Button>();
         tabs.buttonNext = new GameObject("Next").AddComponent<Button>();
+        tabs.buttonPrev.onClick.AddPersistentListener(tabs.Prev);
+        tabs.buttonNext.onClick.AddPersistentListener(tabs.Next);
         tabs.tabs = new[] { "Home", "Shop", "Settings" }
             .Select(name => new PanelTabController.TabItem { panel = new GameObject(name), markGO = new GameObject(name + "Mark") })
             .ToArray();

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
@@ -46,14 +47,19 @@ public class PanelTabController : MonoBehaviour
     {
         if (buttonPrev != null)
         {
-            // Clears Inspector-wired listeners so that one click never fires Prev or Next twice.
+            // RemoveAllListeners leaves Inspector-wired (persistent) listeners, so those are switched off
+            // too: one click never fires Prev or Next twice.
             buttonPrev.onClick.RemoveAllListeners();
+            for (int i = 0; i < buttonPrev.onClick.GetPersistentEventCount(); i++)
+                buttonPrev.onClick.SetPersistentListenerState(i, UnityEventCallState.Off);
             buttonPrev.onClick.AddListener(Prev);
         }
 
         if (buttonNext != null)
         {
             buttonNext.onClick.RemoveAllListeners();
+            for (int i = 0; i < buttonNext.onClick.GetPersistentEventCount(); i++)
+                buttonNext.onClick.SetPersistentListenerState(i, UnityEventCallState.Off);
             buttonNext.onClick.AddListener(Next);
         }
     }

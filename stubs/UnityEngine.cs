@@ -148,13 +148,20 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
+    public enum UnityEventCallState { Off, RuntimeOnly }
+
     public class UnityEvent
     {
         private readonly List<UnityAction> listeners = new List<UnityAction>();
+        private readonly List<(UnityAction call, UnityEventCallState state)> persistent = new List<(UnityAction, UnityEventCallState)>();
 
+        /// <summary>Wiring in the Inspector: a persistent listener, which RemoveAllListeners leaves.</summary>
+        public void AddPersistentListener(UnityAction call) => persistent.Add((call, UnityEventCallState.RuntimeOnly));
+        public int GetPersistentEventCount() => persistent.Count;
+        public void SetPersistentListenerState(int index, UnityEventCallState state) => persistent[index] = (persistent[index].call, state);
         public void AddListener(UnityAction call) => listeners.Add(call);
         public void RemoveAllListeners() => listeners.Clear();
-        public void Invoke() => listeners.ForEach(call => call());
+        public void Invoke() => persistent.Where(p => p.state != UnityEventCallState.Off).Select(p => p.call).Concat(listeners).ToList().ForEach(call => call());
     }
 }
 
