@@ -104,8 +104,6 @@ public class PanelTabController : MonoBehaviour
     {
         if (tabs == null || tabs.Length == 0) return;
 
-        int next;
-
         // 如果当前没有任何选中（不该发生），就回到 defaultIndex
         if (currentIndex < 0)
         {
@@ -118,7 +116,7 @@ public class PanelTabController : MonoBehaviour
 
         // Any non-negative dir counts as +1 and any negative one as -1, so larger values never
         // skip tabs.
-        next = currentIndex + (dir >= 0 ? 1 : -1);
+        int next = currentIndex + (dir >= 0 ? 1 : -1);
 
         if (loop)
         {
